@@ -772,8 +772,8 @@ namespace PrinoVex.Recovery.PfcFileReader
             bool blRet = false;
             try
             {
-                sysEmail.m_objMail_ID = new MailID(m_strReaderID, m_strMailBoxID, Convert.ToString(p_Node.Parent), Convert.ToString(p_Node.Data));
-                sysEmail.m_objMail_ID.m_objFolderID.m_FolderType = (int)TORTEZA.SysMessagingItems.FolderType.PFC;
+                sysEmail.m_objMailID = new MailID(m_strReaderID, m_strMailBoxID, Convert.ToString(p_Node.Parent), Convert.ToString(p_Node.Data));
+                sysEmail.m_objMailID.m_objFolderID.m_FolderType = (int)TORTEZA.SysMessagingItems.FolderType.PFC;
                 sysEmail.m_strFolderPath = p_Node.FolderPath;
                 if (blIscreateEml)
                 {
@@ -1142,8 +1142,8 @@ namespace PrinoVex.Recovery.PfcFileReader
                                             msAttData = new MemoryStream(buff);
                                             dee = new DeflateStream(msAttData, CompressionMode.Decompress);
                                             byte[] Contents = new byte[40056];
-                                            dee.Read(Contents, 0, Contents.Length);
-                                            strname = Encoding.UTF8.GetString(Contents);
+                                            int read = dee.Read(Contents, 0, Contents.Length);
+                                            strname = Encoding.UTF8.GetString(Contents, 0, read);
                                             if (f_dtTable.Columns.IndexOf("Packed_Contents") == -1)
                                                 f_dtTable.Columns.Add("Packed_Contents", typeof(string));
                                             tmpdr["Packed_Contents"] = strname;
@@ -1290,7 +1290,7 @@ namespace PrinoVex.Recovery.PfcFileReader
                     bufferName = br.ReadBytes(length);
                     string namedatas = Encoding.UTF8.GetString(bufferName);
 
-                    if (!Convert.ToString(namedatas).StartsWith("\0"))
+                    if (!Convert.ToString(namedatas).StartsWith("\0", StringComparison.Ordinal))
                     {
                         if (string.IsNullOrEmpty(strname))
                             strname = namedatas;
@@ -1902,7 +1902,7 @@ namespace PrinoVex.Recovery.PfcFileReader
 
                             Folder folder = getFolderObject(p_objMailId.m_objFolderID);
                             if (null != folder)
-                                sysMail.FolderPath = folder.m_folderPath;
+                                sysMail.m_strFolderPath = folder.m_folderPath;
 
                             sysMail.m_objMailID = p_objMailId;
                             ProcessSingleMail(p_objGetParams, ref dtTable, ref sysMail, tOutSize, ref lstAttNames, ref lstEmbeededAttName);
@@ -2142,7 +2142,7 @@ namespace PrinoVex.Recovery.PfcFileReader
 
         public bool StopProcess()
         {
-            raiseStopEvent(false);
+            raiseStopEvent(true);
             return true;
         }
         private void raiseStopEvent(bool p_StopProcess)
