@@ -576,4 +576,139 @@ namespace AxDSOFramer {
 		}
 
 	}
+
+	public delegate void _DFramerCtlEvents_OnFileCommandEventHandler(object sender, _DFramerCtlEvents_OnFileCommandEvent e);
+
+	public class _DFramerCtlEvents_OnFileCommandEvent {
+		public DSOFramer.dsoFileCommandType item;
+		public bool cancel;
+
+		public _DFramerCtlEvents_OnFileCommandEvent(DSOFramer.dsoFileCommandType item, bool cancel)
+		{
+			this.item = item;
+			this.cancel = cancel;
+		}
+	}
+
+	public delegate void _DFramerCtlEvents_OnDocumentOpenedEventHandler(object sender, _DFramerCtlEvents_OnDocumentOpenedEvent e);
+
+	public class _DFramerCtlEvents_OnDocumentOpenedEvent {
+		public string file;
+		public object document;
+
+		public _DFramerCtlEvents_OnDocumentOpenedEvent(string file, object document)
+		{
+			this.file = file;
+			this.document = document;
+		}
+	}
+
+	public delegate void _DFramerCtlEvents_OnActivationChangeEventHandler(object sender, _DFramerCtlEvents_OnActivationChangeEvent e);
+
+	public class _DFramerCtlEvents_OnActivationChangeEvent {
+		public bool fGoingActive;
+
+		public _DFramerCtlEvents_OnActivationChangeEvent(bool fGoingActive)
+		{
+			this.fGoingActive = fGoingActive;
+		}
+	}
+
+	public delegate void _DFramerCtlEvents_BeforeDocumentClosedEventHandler(object sender, _DFramerCtlEvents_BeforeDocumentClosedEvent e);
+
+	public class _DFramerCtlEvents_BeforeDocumentClosedEvent {
+		public object document;
+		public bool cancel;
+
+		public _DFramerCtlEvents_BeforeDocumentClosedEvent(object document, bool cancel)
+		{
+			this.document = document;
+			this.cancel = cancel;
+		}
+	}
+
+	public delegate void _DFramerCtlEvents_BeforeDocumentSavedEventHandler(object sender, _DFramerCtlEvents_BeforeDocumentSavedEvent e);
+
+	public class _DFramerCtlEvents_BeforeDocumentSavedEvent {
+		public object document;
+		public string location;
+		public bool cancel;
+
+		public _DFramerCtlEvents_BeforeDocumentSavedEvent(object document, string location, bool cancel)
+		{
+			this.document = document;
+			this.location = location;
+			this.cancel = cancel;
+		}
+	}
+
+	public delegate void _DFramerCtlEvents_OnSaveCompletedEventHandler(object sender, _DFramerCtlEvents_OnSaveCompletedEvent e);
+
+	public class _DFramerCtlEvents_OnSaveCompletedEvent {
+		public object document;
+		public string docName;
+		public string fullName;
+
+		public _DFramerCtlEvents_OnSaveCompletedEvent(object document, string docName, string fullName)
+		{
+			this.document = document;
+			this.docName = docName;
+			this.fullName = fullName;
+		}
+	}
+
+	public class AxFramerControlEventMulticaster : DSOFramer._DFramerCtlEvents {
+		private AxFramerControl parent;
+
+		public AxFramerControlEventMulticaster(AxFramerControl parent)
+		{
+			this.parent = parent;
+		}
+
+		public virtual void OnFileCommand(DSOFramer.dsoFileCommandType item, ref bool cancel)
+		{
+			_DFramerCtlEvents_OnFileCommandEvent onfilecommandEvent = new _DFramerCtlEvents_OnFileCommandEvent(item, cancel);
+			parent.RaiseOnOnFileCommand(parent, onfilecommandEvent);
+			cancel = onfilecommandEvent.cancel;
+		}
+
+		public virtual void OnDocumentOpened(string file, object document)
+		{
+			parent.RaiseOnOnDocumentOpened(parent, new _DFramerCtlEvents_OnDocumentOpenedEvent(file, document));
+		}
+
+		public virtual void OnDocumentClosed()
+		{
+			parent.RaiseOnOnDocumentClosed(parent, System.EventArgs.Empty);
+		}
+
+		public virtual void OnActivationChange(bool fGoingActive)
+		{
+			parent.RaiseOnOnActivationChange(parent, new _DFramerCtlEvents_OnActivationChangeEvent(fGoingActive));
+		}
+
+		public virtual void BeforeDocumentClosed(object document, ref bool cancel)
+		{
+			_DFramerCtlEvents_BeforeDocumentClosedEvent beforedocumentclosedEvent = new _DFramerCtlEvents_BeforeDocumentClosedEvent(document, cancel);
+			parent.RaiseOnBeforeDocumentClosed(parent, beforedocumentclosedEvent);
+			cancel = beforedocumentclosedEvent.cancel;
+		}
+
+		public virtual void BeforeDocumentSaved(object document, string location, ref bool cancel)
+		{
+			_DFramerCtlEvents_BeforeDocumentSavedEvent beforedocumentsavedEvent = new _DFramerCtlEvents_BeforeDocumentSavedEvent(document, location, cancel);
+			parent.RaiseOnBeforeDocumentSaved(parent, beforedocumentsavedEvent);
+			cancel = beforedocumentsavedEvent.cancel;
+		}
+
+		public virtual void OnPrintPreviewExit()
+		{
+			parent.RaiseOnOnPrintPreviewExit(parent, System.EventArgs.Empty);
+		}
+
+		public virtual void OnSaveCompleted(object document, string docName, string fullName)
+		{
+			parent.RaiseOnOnSaveCompleted(parent, new _DFramerCtlEvents_OnSaveCompletedEvent(document, docName, fullName));
+		}
+	}
 }
