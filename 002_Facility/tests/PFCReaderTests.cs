@@ -54,9 +54,9 @@ namespace PFC_Reader.Tests
                 null, new object[] { key, file, dir }, null);
         }
 
-        private static GetParams Filter(string subject, Mode mode = Mode.Enumerate)
+        private static GetParams Filter(string subject)
         {
-            return new GetParams { EnumMode = mode, ObjectFilter = new ObjectFilter { bIsEmailFilter = true, m_strSubject = subject } };
+            return new GetParams { ObjectFilter = new ObjectFilter { bIsEmailFilter = true, m_strSubject = subject } };
         }
 
         [Fact]
