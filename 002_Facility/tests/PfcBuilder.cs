@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using System.IO;
 using System.IO.Compression;
 using System.Text;
+using PrinoVex.Recovery.PfcFileReader;
 
 namespace PFC_Reader.Tests
 {
@@ -12,8 +13,8 @@ namespace PFC_Reader.Tests
     {
         private const int AOLH = 0x484C4F41, AOLF = 0x464C4F41, RS = 21330;
 
-        private readonly List<int[]> nodes = new List<int[]>();
-        private readonly List<string> names = new List<string>();
+        // The reader's own node; Data holds the index of the mail's content, -1 for none.
+        private readonly List<ItemNode> nodes = new List<ItemNode>();
         private readonly List<byte[]> contents = new List<byte[]>();
 
         public PfcBuilder(string mailboxName)
@@ -25,7 +26,11 @@ namespace PFC_Reader.Tests
         public int AddFolder(string name, int parent)
         {
             if (parent > 0)
-                nodes[parent - 1][2] = nodes.Count + 1;
+            {
+                ItemNode parentNode = nodes[parent - 1];
+                parentNode.Child = nodes.Count + 1;
+                nodes[parent - 1] = parentNode;
+            }
             return AddNode(name, 0, parent, -1);
         }
 
@@ -37,8 +42,7 @@ namespace PFC_Reader.Tests
 
         private int AddNode(string name, int icon, int parent, int content)
         {
-            nodes.Add(new[] { icon, parent, 0, content });
-            names.Add(name);
+            nodes.Add(new ItemNode { FolderName = name, Icon_Id = icon, Parent = parent, Data = content });
             return nodes.Count;
         }
 
@@ -61,20 +65,20 @@ namespace PFC_Reader.Tests
                 offset += 8 + content.Length;
             }
             w.Write(0);
-            for (int i = 0; i < nodes.Count; i++)
+            foreach (ItemNode node in nodes)
             {
                 long start = ms.Position;
                 w.Write(RS);
                 w.Write(126);
                 w.Write(new byte[6]);
-                w.Write(nodes[i][0]);
+                w.Write(node.Icon_Id);
                 w.Write(0L);
-                w.Write(Encoding.ASCII.GetBytes(names[i] + "\0"));
+                w.Write(Encoding.ASCII.GetBytes(node.FolderName + "\0"));
                 w.Write(new byte[start + 114 - ms.Position]);
-                w.Write(nodes[i][3] < 0 ? 0 : nodes.Count + 1 + nodes[i][3]);
+                w.Write(node.Data < 0 ? 0 : nodes.Count + 1 + node.Data);
                 w.Write(0L);
-                w.Write(nodes[i][1]);
-                w.Write(nodes[i][2]);
+                w.Write(node.Parent);
+                w.Write(node.Child);
             }
             foreach (byte[] content in contents)
             {
