@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using System.IO;
 using System.Reflection;
 using System.Text;
-using AssemblyResolving;
 using MimeKit;
 using PrinoVex.Recovery.PfcFileReader;
 using TORTEZA.MailExaminerCommon;
@@ -203,7 +202,6 @@ namespace PFC_Reader.Tests
             string name = "ResolverProbe" + Guid.NewGuid().ToString("N");
             string path = Path.Combine(Path.GetDirectoryName(typeof(PFCReader).Assembly.Location), name + ".dll");
             File.Copy(typeof(Mail).Assembly.Location, path);
-            AssemblyResolver.RegisterResolver();
 
             Assert.Same(typeof(Mail).Assembly, Assembly.Load(name));
             Assert.Throws<FileNotFoundException>(() => Assembly.Load("NoSuchAssembly"));

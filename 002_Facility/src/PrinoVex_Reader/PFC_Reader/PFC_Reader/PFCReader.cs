@@ -2164,6 +2164,7 @@ namespace PrinoVex.Recovery.PfcFileReader
         }
         static PFCReader()
         {
+            AssemblyResolving.AssemblyResolver.RegisterResolver();
             m_ObjLog = LogManager.GetLogger("PFC Reader");
         }
         #endregion
