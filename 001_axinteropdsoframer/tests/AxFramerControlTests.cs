@@ -1,4 +1,7 @@
 using System.Collections.Generic;
+using System.Reflection;
+using System.Runtime.Remoting.Messaging;
+using System.Runtime.Remoting.Proxies;
 using System.Windows.Forms;
 using AxDSOFramer;
 using DSOFramer;
@@ -47,6 +50,40 @@ namespace AxInterop.DSOFramer.Tests
 			Assert.Contains("Caption", Assert.Throws<AxHost.InvalidActiveXStateException>(() => control.Caption = "x").ToString());
 			Assert.Contains("IsDirty", Assert.Throws<AxHost.InvalidActiveXStateException>(() => control.IsDirty).ToString());
 			Assert.Contains("get_EnableFileCommand", Assert.Throws<AxHost.InvalidActiveXStateException>(() => control.get_EnableFileCommand(0)).ToString());
+		}
+
+		[Fact]
+		public void Members_WithActiveXControl_ReachItWithMissingForOmittedOptionalParameters()
+		{
+			RecordingControl recorder = new RecordingControl();
+			typeof(AxFramerControl).GetField("ocx", BindingFlags.NonPublic | BindingFlags.Instance).SetValue(control, recorder.GetTransparentProxy());
+
+			control.Open("a.docx");
+			control.Save();
+			control.Caption = "Report";
+
+			Assert.True(control.IsDirty);
+			object missing = Missing.Value;
+			Assert.Equal(new[] { "Open", "Save", "set_Caption", "get_IsDirty" }, recorder.Calls.ConvertAll(call => call.MethodName));
+			Assert.Equal(new[] { "a.docx", missing, missing, missing, missing }, recorder.Calls[0].Args);
+			Assert.Equal(new[] { missing, missing, missing, missing }, recorder.Calls[1].Args);
+			Assert.Equal(new object[] { "Report" }, recorder.Calls[2].Args);
+		}
+
+		private class RecordingControl : RealProxy
+		{
+			public readonly List<IMethodCallMessage> Calls = new List<IMethodCallMessage>();
+
+			public RecordingControl() : base(typeof(_FramerControl))
+			{
+			}
+
+			public override IMessage Invoke(IMessage msg)
+			{
+				IMethodCallMessage call = (IMethodCallMessage)msg;
+				Calls.Add(call);
+				return new ReturnMessage(call.MethodName == "get_IsDirty" ? (object)true : null, null, 0, call.LogicalCallContext, call);
+			}
 		}
 	}
 }

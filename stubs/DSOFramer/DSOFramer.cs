@@ -1,6 +1,8 @@
 // Stand-in for the type library of the DSO Framer ActiveX control (dsoframer.ocx), which can't be had here:
 // the control's interface, its event interface and its enums, with only the members that AxFramerControl uses.
 // Hosting a real document needs Windows with the control registered and its own interop assembly.
+using System.Runtime.InteropServices;
+
 namespace DSOFramer
 {
 	public enum dsoBorderStyle
@@ -48,21 +50,21 @@ namespace DSOFramer
 		bool EventsEnabled { get; set; }
 		string DocumentName { get; }
 
-		void PrintOut(object promptUser, object printerName, object copies, object fromPage, object toPage, object outputFile);
+		void PrintOut([Optional] object promptUser, [Optional] object printerName, [Optional] object copies, [Optional] object fromPage, [Optional] object toPage, [Optional] object outputFile);
 		void PrintPreview();
 		void PrintPreviewExit();
 		object GetDataObjectContent(object clipFormatNameOrNumber);
 		void SetDataObjectContent(object clipFormatNameOrNumber, object dataByteArray);
 		void Activate();
 		void CreateNew(string progIdOrTemplate);
-		void Open(object document, object readOnly, object progId, object webUsername, object webPassword);
-		void Save(object saveAsDocument, object overwriteExisting, object webUsername, object webPassword);
-		void _PrintOutOld(object promptToSelectPrinter);
+		void Open(object document, [Optional] object readOnly, [Optional] object progId, [Optional] object webUsername, [Optional] object webPassword);
+		void Save([Optional] object saveAsDocument, [Optional] object overwriteExisting, [Optional] object webUsername, [Optional] object webPassword);
+		void _PrintOutOld([Optional] object promptToSelectPrinter);
 		void Close();
 		void ShowDialog(dsoShowDialogType dlgType);
 		void set_EnableFileCommand(dsoFileCommandType item, bool pbool);
 		bool get_EnableFileCommand(dsoFileCommandType item);
-		void ExecOleCommand(int oLECMDID, object options, ref object vInParam, ref object vInOutParam);
+		void ExecOleCommand(int oLECMDID, [Optional] object options, [Optional] ref object vInParam, [Optional] ref object vInOutParam);
 	}
 
 	public interface _DFramerCtlEvents
