@@ -16,6 +16,7 @@ namespace PFC_Reader.Tests
     {
         private const string Key = "{01B5D572-D8B6-4ae0-95A2-01AA812F54B4}";
         private const string Header = "From: Sender1\r\nDate: Tue, 01 Dec 2026 10:30:00 +0000\r\nMessage-ID: <m1@aol.com>\r\n";
+        private static readonly string PackedBody = "<p>" + new string('x', 50000) + "</p>";
 
         private readonly string dir = Directory.CreateDirectory(Path.Combine(Path.GetTempPath(), Guid.NewGuid().ToString())).FullName;
         private readonly IReader2 reader;
@@ -31,9 +32,10 @@ namespace PFC_Reader.Tests
             pfc.AddMail(inbox, new PfcBuilder.Mail().Field(6, "Sender1").Field(7, "alice\nbob").Field(8, "carol").Field(9, "dave")
                 .Field(16, "reply@aol.com").Field(10, "Hello world").Field(5, "2026-12-01 10:30:00")
                 .Block(5, Header).Block(0x0103, "<p>Body one</p>").Attachment("report.txt"));
-            pfc.AddMail(inbox, new PfcBuilder.Mail().Field(6, "Sender2").Field(11, "Fallback subject").Packed("<p>Packed body text</p>"));
+            pfc.AddMail(inbox, new PfcBuilder.Mail().Field(6, "Sender2").Field(11, "Fallback subject").Field(5, "2026-12-01 02:30:00 PM").Packed(PackedBody));
             pfc.AddMail(saved, new PfcBuilder.Mail().Field(6, "Sender3").Field(10, "Saved note")
-                .Block(0x0103, "<img src=\"http://x/pic.gif\">").Embedded("http://x/pic.gif", "1", new byte[] { 1, 2, 3 }));
+                .Block(0x0103, "<img src=\"http://x/pic.gif\">").Embedded("http://x/pic.gif", "1", new byte[] { 1, 2, 3 }).Block(0x0119, "\0\u0001\0\u000Ehttp://x/b.gif"));
+            pfc.AddFolder("Deep", saved);
             reader = Open(pfc.Build());
             reader.eGetFolder += folders.Add;
             reader.eGetMail += mails.Add;
@@ -76,10 +78,16 @@ namespace PFC_Reader.Tests
             Assert.True(reader.Scan(new ScanParams()));
 
             Assert.Equal("TestUser", mailbox);
-            Assert.Equal(new[] { "Inbox", "Inbox\\Saved" }, folders.ConvertAll(f => f.m_folderPath));
-            Assert.Equal(new[] { "2", "3" }, folders.ConvertAll(f => f.m_objFolderID.m_strFolderID));
+            Assert.Equal(new[] { "Inbox", "Inbox\\Saved", "Inbox\\Saved\\Deep" }, folders.ConvertAll(f => f.m_folderPath));
+            Assert.Equal(new[] { "2", "3", "7" }, folders.ConvertAll(f => f.m_objFolderID.m_strFolderID));
             Assert.Equal(FolderType.PFC, folders[1].m_FolderType);
             Assert.Equal(new[] { 20, 60, 80, 100 }, percentages.FindAll(p => p != 40));
+
+            mailbox = null;
+            IReader2 plain = Open(new PfcBuilder("TestUser").Build());
+            plain.eGetMailbox += m => mailbox = m.m_strMailboxName;
+            plain.Scan(new ScanParams());
+            Assert.Equal("TestUser", mailbox);
         }
 
         [Fact]
@@ -118,6 +126,7 @@ namespace PFC_Reader.Tests
             Assert.Equal(new DateTime(2026, 12, 1, 10, 30, 0, DateTimeKind.Local).ToUniversalTime(), mail.ReceivedDateTime);
             Assert.Equal("IPM.Note", mail.MessageClass);
             Assert.Equal("Fallback subject", mails[1].Subject);
+            Assert.Equal(new DateTime(2026, 12, 1, 14, 30, 0, DateTimeKind.Local).ToUniversalTime(), mails[1].ReceivedDateTime);
         }
 
         [Fact]
@@ -133,9 +142,10 @@ namespace PFC_Reader.Tests
             Assert.Equal("m1@aol.com", mails[0].InternetMessageID);
             Assert.Equal("report.txt", ((Attachment)Assert.Single(mails[0].Attachments)).FileName);
 
-            Assert.Equal("<p>Packed body text</p>", mails[1].HTMLBody);
+            Assert.Equal(PackedBody, mails[1].HTMLBody);
 
-            Attachment embedded = (Attachment)Assert.Single(mails[2].Attachments);
+            Assert.Equal(2, mails[2].Attachments.Count);
+            Attachment embedded = (Attachment)mails[2].Attachments[0];
             Assert.Equal("pic.gif", embedded.FileName);
             Assert.True(embedded.Hidden);
             Assert.Equal("http://x/pic.gif", embedded.ContentID);
@@ -184,6 +194,23 @@ namespace PFC_Reader.Tests
             Assert.Same(id, mail.m_objMailID);
             Assert.True(File.Exists(mail.m_strEMLFilePath));
             Assert.Null(reader.GetMail(Filter("hello"), id));
+        }
+
+        [Fact]
+        public void FolderAndMail_BeyondInt16IndexEntries_AreRead()
+        {
+            PfcBuilder pfc = new PfcBuilder("Big");
+            PfcBuilder.Mail padding = new PfcBuilder.Mail();
+            for (int i = 0; i < 16384; i++)
+                pfc.AddMail(0, padding);
+            pfc.AddMail(pfc.AddFolder("Far", 0), new PfcBuilder.Mail().Field(10, "Far mail"));
+            IReader2 big = Open(pfc.Build());
+            big.eGetFolder += folders.Add;
+            big.eGetMail += mails.Add;
+            big.Scan(new ScanParams());
+
+            Assert.Equal(1u, big.GetFolderItems(folders[0].m_objFolderID));
+            Assert.Equal("Far mail", big.GetMail(new GetParams(), mails[0].m_objMailID).Subject);
         }
 
         [Fact]

@@ -265,6 +265,8 @@ namespace PrinoVex.Recovery.PfcFileReader
                 int last_idx = -1;
                 if (!(-1 == (last_idx = m_StrFileName.LastIndexOf("\\"))))
                     m_strMailBoxName = m_StrFileName.Substring(++last_idx);
+                else
+                    m_strMailBoxName = m_StrFileName;
 
                 MailboxID mailBoxID = new MailboxID(m_strReaderID, m_strMailBoxID);
 
@@ -355,6 +357,8 @@ namespace PrinoVex.Recovery.PfcFileReader
                 ItemNode MyItemNode;
                 m_DicFolder.TryGetValue(f_PatenrFolderId, out MyItemNode);
                 m_TotalFolderPath = MyItemNode.FolderName;
+                if (m_DicFolder.ContainsKey(MyItemNode.Parent))
+                    m_TotalFolderPath = getFolderPath(MyItemNode.Parent) + "\\" + m_TotalFolderPath;
             }
             catch (Exception e)
             {
@@ -556,7 +560,7 @@ namespace PrinoVex.Recovery.PfcFileReader
                     blIscreateEml = true;
                 }
 
-                Int16 folderID = Convert.ToInt16(p_objFolderIds.m_strFolderID);
+                Int32 folderID = Convert.ToInt32(p_objFolderIds.m_strFolderID);
                 if (m_DictMapFolderIdToMail.TryGetValue(folderID, out lMailData))
                 {
                     foreach (ItemNode tmpNode in lMailData)
@@ -626,7 +630,7 @@ namespace PrinoVex.Recovery.PfcFileReader
             try
             {
 
-                Int16 folderID = Convert.ToInt16(p_objFolderIds.m_strFolderID);
+                Int32 folderID = Convert.ToInt32(p_objFolderIds.m_strFolderID);
                 if (m_DictMapFolderIdToMail.TryGetValue(folderID, out lMailData))
                 {
                     foreach (ItemNode tmpNode in lMailData)
@@ -1142,8 +1146,11 @@ namespace PrinoVex.Recovery.PfcFileReader
                                             msAttData = new MemoryStream(buff);
                                             dee = new DeflateStream(msAttData, CompressionMode.Decompress);
                                             byte[] Contents = new byte[40056];
-                                            int read = dee.Read(Contents, 0, Contents.Length);
-                                            strname = Encoding.UTF8.GetString(Contents, 0, read);
+                                            MemoryStream msContents = new MemoryStream();
+                                            int read;
+                                            while (0 < (read = dee.Read(Contents, 0, Contents.Length)))
+                                                msContents.Write(Contents, 0, read);
+                                            strname = Encoding.UTF8.GetString(msContents.ToArray());
                                             if (f_dtTable.Columns.IndexOf("Packed_Contents") == -1)
                                                 f_dtTable.Columns.Add("Packed_Contents", typeof(string));
                                             tmpdr["Packed_Contents"] = strname;
@@ -1780,9 +1787,8 @@ namespace PrinoVex.Recovery.PfcFileReader
                 }
                 sb.Append(Char.ConvertFromUtf32((int)Chk));
 
-                strMailDate = sb.ToString().TrimEnd(new char[] { });
-
                 sb.Append(" ");
+                int iDateLength = sb.Length;
                 try
                 {
                     Chk = br.ReadByte();
@@ -1799,7 +1805,11 @@ namespace PrinoVex.Recovery.PfcFileReader
                 catch (Exception ex)
                 {
                 }
-                sb.Append(aftch);
+                if (iDateLength < sb.Length)
+                    sb.Append(Char.ConvertFromUtf32((int)Chk));
+
+                strMailDate = sb.ToString().TrimEnd(new char[] { });
+
                 sb.Append(" ");
                 try
                 {
@@ -1868,7 +1878,7 @@ namespace PrinoVex.Recovery.PfcFileReader
             try
             {
                 dtTable = new DataTable();
-                Int16 mailID = Convert.ToInt16(p_objMailId.m_strMailID);
+                Int32 mailID = Convert.ToInt32(p_objMailId.m_strMailID);
                 Int64 m_Mailoffset = m_indexTblOffsetList[mailID];
 
                 m_objBReader.BaseStream.Position = m_Mailoffset;
@@ -1997,7 +2007,7 @@ namespace PrinoVex.Recovery.PfcFileReader
                     Attachment newAtt = new Attachment();
                     newAtt.FileName = p_EmbeededAtt[i].Remove(0, p_EmbeededAtt[i].LastIndexOf('/') + 1);
                     p_objMail.HTMLBody = p_objMail.HTMLBody.Replace(p_EmbeededAtt[i], "CID:" + p_EmbeededAtt[i]);
-                    if (null != attlistBytes && attlistBytes.Count > 0)
+                    if (null != attlistBytes && attlistBytes.Count > i)
                     {
                         newAtt.AsArray = attlistBytes[i];
                         newAtt.FileSize = attlistBytes[i].Length;
