@@ -1145,11 +1145,8 @@ namespace PrinoVex.Recovery.PfcFileReader
                                             strname = Encoding.UTF8.GetString(buff);
                                             msAttData = new MemoryStream(buff);
                                             dee = new DeflateStream(msAttData, CompressionMode.Decompress);
-                                            byte[] Contents = new byte[40056];
                                             MemoryStream msContents = new MemoryStream();
-                                            int read;
-                                            while (0 < (read = dee.Read(Contents, 0, Contents.Length)))
-                                                msContents.Write(Contents, 0, read);
+                                            dee.CopyTo(msContents);
                                             strname = Encoding.UTF8.GetString(msContents.ToArray());
                                             if (f_dtTable.Columns.IndexOf("Packed_Contents") == -1)
                                                 f_dtTable.Columns.Add("Packed_Contents", typeof(string));
