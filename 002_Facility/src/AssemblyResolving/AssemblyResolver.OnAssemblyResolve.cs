@@ -10,15 +10,15 @@ namespace AssemblyResolving
 		[MethodImpl(MethodImplOptions.NoInlining)]
 		private static Assembly OnAssemblyResolve(object sender, ResolveEventArgs args)
 		{
-			string text = GetShortAssemblyName(args.Name);
-			Assembly assembly = (Assembly)assemblyCache[text];
+			string shortName = GetShortAssemblyName(args.Name);
+			Assembly assembly = (Assembly)assemblyCache[shortName];
 			if (assembly == null)
 			{
-				string path = Path.Combine(Path.GetDirectoryName(typeof(AssemblyResolver).Assembly.Location), text + ".dll");
+				string path = Path.Combine(Path.GetDirectoryName(typeof(AssemblyResolver).Assembly.Location), shortName + ".dll");
 				if (File.Exists(path))
 				{
 					assembly = Assembly.LoadFrom(path);
-					assemblyCache[text] = assembly;
+					assemblyCache[shortName] = assembly;
 				}
 			}
 			return assembly;

@@ -19,15 +19,15 @@ namespace AssemblyResolving
 		}
 
 		[MethodImpl(MethodImplOptions.NoInlining)]
-		private static string GetShortAssemblyName(string text)
+		private static string GetShortAssemblyName(string assemblyName)
 		{
-			string text2 = text.Trim();
-			int num = text2.IndexOf(',');
-			if (num >= 0)
+			string shortName = assemblyName.Trim();
+			int commaIndex = shortName.IndexOf(',');
+			if (commaIndex >= 0)
 			{
-				text2 = text2.Substring(0, num);
+				shortName = shortName.Substring(0, commaIndex);
 			}
-			return text2;
+			return shortName;
 		}
 
 		[MethodImpl(MethodImplOptions.NoInlining)]

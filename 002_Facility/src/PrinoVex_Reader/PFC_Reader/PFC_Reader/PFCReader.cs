@@ -29,7 +29,7 @@ namespace PrinoVex.Recovery.PfcFileReader
         internal string m_SrcFilePath;
         internal static ILog m_ObjLog;
 
-        protected bool m_blRest;
+        protected bool m_blReset;
         internal bool m_blStProcess = false;
         internal string m_strTempFolderPath = null;
         internal bool blIscreateEml = false;
@@ -285,7 +285,7 @@ namespace PrinoVex.Recovery.PfcFileReader
         private void generateFolderPath()
         {
             ItemNode FirstFolderNode;
-            string m_StrFolderPath = null;
+            string parentFolderID = null;
             try
             {
                 foreach (KeyValuePair<int, ItemNode> item in m_DicFolder)
@@ -297,9 +297,9 @@ namespace PrinoVex.Recovery.PfcFileReader
                     {
                         if (value.Parent == 0)
                         {
-                            m_StrFolderPath = m_strMailBoxID;
+                            parentFolderID = m_strMailBoxID;
                             value.FolderPath = value.FolderName;
-                            raiseFolderFoundEvent(value, key, m_StrFolderPath);
+                            raiseFolderFoundEvent(value, key, parentFolderID);
                         }
                         else
                         {
@@ -319,7 +319,7 @@ namespace PrinoVex.Recovery.PfcFileReader
         private void raiseChildFolderFoundEvent(int p_ItemId)
         {
             ItemNode myTmpItemNode;
-            string FolderID = null;
+            string parentFolderID = null;
             string TotalFolderPath = "";
             try
             {
@@ -329,13 +329,13 @@ namespace PrinoVex.Recovery.PfcFileReader
                     return;
 
                 if (null == (object)myTmpItemNode.ParentFolderId)
-                    FolderID = m_strMailBoxID;
+                    parentFolderID = m_strMailBoxID;
                 else
-                    FolderID = myTmpItemNode.ParentFolderId.m_strFolderID;
+                    parentFolderID = myTmpItemNode.ParentFolderId.m_strFolderID;
 
                 string parentFolderPath = getFolderPath(myTmpItemNode.Parent);
                 myTmpItemNode.FolderPath = parentFolderPath + "\\" + myTmpItemNode.FolderName;
-                raiseFolderFoundEvent(myTmpItemNode, p_ItemId, FolderID);
+                raiseFolderFoundEvent(myTmpItemNode, p_ItemId, parentFolderID);
 
                 if (0 < myTmpItemNode.Child)
                     raiseChildFolderFoundEvent(myTmpItemNode.Child);
@@ -349,16 +349,16 @@ namespace PrinoVex.Recovery.PfcFileReader
             }
         }
 
-        private string getFolderPath(int f_PatenrFolderId)
+        private string getFolderPath(int f_ParentFolderId)
         {
-            string m_TotalFolderPath = null;
+            string totalFolderPath = null;
             try
             {
                 ItemNode MyItemNode;
-                m_DicFolder.TryGetValue(f_PatenrFolderId, out MyItemNode);
-                m_TotalFolderPath = MyItemNode.FolderName;
+                m_DicFolder.TryGetValue(f_ParentFolderId, out MyItemNode);
+                totalFolderPath = MyItemNode.FolderName;
                 if (m_DicFolder.ContainsKey(MyItemNode.Parent))
-                    m_TotalFolderPath = getFolderPath(MyItemNode.Parent) + "\\" + m_TotalFolderPath;
+                    totalFolderPath = getFolderPath(MyItemNode.Parent) + "\\" + totalFolderPath;
             }
             catch (Exception e)
             {
@@ -366,7 +366,7 @@ namespace PrinoVex.Recovery.PfcFileReader
                 m_ObjLog.Error(e.StackTrace.ToString());
             }
 
-            return m_TotalFolderPath;
+            return totalFolderPath;
 
         }
 
@@ -527,10 +527,10 @@ namespace PrinoVex.Recovery.PfcFileReader
             {
                 if ((null != (object)p_objFolder.m_objFolderID) && (null != eFolderItemsCompletion))
                 {
-                    ClsFolderCompletion Folder = new ClsFolderCompletion();
-                    Folder.m_objFolderID = p_objFolder.m_objFolderID;
-                    Folder.m_uiFolderItemsCnt = f_SuccessCnt;
-                    eFolderItemsCompletion(Folder);
+                    ClsFolderCompletion folderCompletion = new ClsFolderCompletion();
+                    folderCompletion.m_objFolderID = p_objFolder.m_objFolderID;
+                    folderCompletion.m_uiFolderItemsCnt = f_SuccessCnt;
+                    eFolderItemsCompletion(folderCompletion);
                 }
             }
             catch (Exception e)
@@ -566,11 +566,11 @@ namespace PrinoVex.Recovery.PfcFileReader
                     foreach (ItemNode tmpNode in lMailData)
                     {
                         Dt = new DataTable();
-                        Int64 m_Mailoffset = m_indexTblOffsetList[tmpNode.Data];
-                        m_objBReader.BaseStream.Position = m_Mailoffset;
+                        Int64 mailOffset = m_indexTblOffsetList[tmpNode.Data];
+                        m_objBReader.BaseStream.Position = mailOffset;
 
-                        Int32 @Instance = m_objBReader.ReadInt32();
-                        if (21330 == @Instance)
+                        Int32 instance = m_objBReader.ReadInt32();
+                        if (21330 == instance)
                         {
                             Int32 tOutSize = m_objBReader.ReadInt32();
                             _sourceData = new Byte[tOutSize];
@@ -636,11 +636,11 @@ namespace PrinoVex.Recovery.PfcFileReader
                     foreach (ItemNode tmpNode in lMailData)
                     {
                         Dt = new DataTable();
-                        Int64 m_Mailoffset = m_indexTblOffsetList[tmpNode.Data];
-                        m_objBReader.BaseStream.Position = m_Mailoffset;
+                        Int64 mailOffset = m_indexTblOffsetList[tmpNode.Data];
+                        m_objBReader.BaseStream.Position = mailOffset;
 
-                        Int32 @Instance = m_objBReader.ReadInt32();
-                        if (21330 == @Instance)
+                        Int32 instance = m_objBReader.ReadInt32();
+                        if (21330 == instance)
                         {
                             Int32 tOutSize = m_objBReader.ReadInt32();
                             _sourceData = new Byte[tOutSize];
@@ -1184,8 +1184,8 @@ namespace PrinoVex.Recovery.PfcFileReader
                                             buff = br.ReadBytes(46);
                                             strname = Encoding.UTF8.GetString(buff);
                                             string IdKeyString = strname.Substring(strname.IndexOf("ID=") + 4, strname.IndexOf("DATASIZE") - (strname.IndexOf("ID=") + 6));
-                                            string DataSe = strname.Substring(strname.IndexOf("DATASIZE=") + 10, (strname.Length - 1) - (strname.IndexOf("DATASIZE=") + 11));
-                                            int DataSize = Convert.ToInt32(DataSe);
+                                            string strDataSize = strname.Substring(strname.IndexOf("DATASIZE=") + 10, (strname.Length - 1) - (strname.IndexOf("DATASIZE=") + 11));
+                                            int DataSize = Convert.ToInt32(strDataSize);
                                             byte[] _buffer = br.ReadBytes(DataSize);
                                             List<byte[]> AttData = null;
                                             if (lstTotalAttData.ContainsKey(IdKeyString))
@@ -1287,7 +1287,7 @@ namespace PrinoVex.Recovery.PfcFileReader
                 br = new BinaryReader(ms);
                 while (ms.Position < btByte.Length)
                 {
-                    Int32 Dummy33 = br.ReadByte();
+                    Int32 Dummy = br.ReadByte();
                     Int16 Version = br.ReadInt16();
                     Int32 length = br.ReadByte();
                     Byte[] bufferName = new Byte[length];
@@ -1644,19 +1644,19 @@ namespace PrinoVex.Recovery.PfcFileReader
                                     Count = br.ReadByte();
                                     if (Count == 0x02 || Count == 0x03)
                                     {
-                                        int CntOfCCRepient = br.ReadInt16();
+                                        int CountOfCCRecipient = br.ReadInt16();
                                         if (f_dtTable.Columns.IndexOf("Count_Of_CC_Recipient") == -1)
                                             f_dtTable.Columns.Add("Count_Of_CC_Recipient", typeof(int));
-                                        tmpdr["Count_Of_CC_Recipient"] = CntOfCCRepient;
+                                        tmpdr["Count_Of_CC_Recipient"] = CountOfCCRecipient;
 
 
                                     }
                                     else if (Count == 0x04)
                                     {
-                                        int CntOfCCRepient = br.ReadInt32();
+                                        int CountOfCCRecipient = br.ReadInt32();
                                         if (f_dtTable.Columns.IndexOf("Count_Of_CC_Recipient") == -1)
                                             f_dtTable.Columns.Add("Count_Of_CC_Recipient", typeof(int));
-                                        tmpdr["Count_Of_CC_Recipient"] = CntOfCCRepient;
+                                        tmpdr["Count_Of_CC_Recipient"] = CountOfCCRecipient;
                                     }
                                 }
                                 catch (Exception ex) { }
@@ -1876,12 +1876,12 @@ namespace PrinoVex.Recovery.PfcFileReader
             {
                 dtTable = new DataTable();
                 Int32 mailID = Convert.ToInt32(p_objMailId.m_strMailID);
-                Int64 m_Mailoffset = m_indexTblOffsetList[mailID];
+                Int64 mailOffset = m_indexTblOffsetList[mailID];
 
-                m_objBReader.BaseStream.Position = m_Mailoffset;
+                m_objBReader.BaseStream.Position = mailOffset;
 
-                Int32 @Instance = m_objBReader.ReadInt32();
-                if (21330 == @Instance)
+                Int32 instance = m_objBReader.ReadInt32();
+                if (21330 == instance)
                 {
                     Int32 tOutSize = m_objBReader.ReadInt32();
                     _sourceData = new Byte[tOutSize];
@@ -2167,7 +2167,7 @@ namespace PrinoVex.Recovery.PfcFileReader
 
         public void Reset()
         {
-            m_blRest = false;
+            m_blReset = false;
         }
         static PFCReader()
         {
