@@ -13,8 +13,7 @@ namespace AssemblyResolving
 			if (!registered)
 			{
 				registered = true;
-				AppDomain currentDomain = AppDomain.CurrentDomain;
-				currentDomain.AssemblyResolve += OnAssemblyResolve;
+				AppDomain.CurrentDomain.AssemblyResolve += OnAssemblyResolve;
 			}
 		}
 

@@ -228,13 +228,11 @@ namespace PrinoVex.Recovery.PfcFileReader
 
         private void mapMailItemToFolder()
         {
-            ItemNode tmplinknode;
             List<ItemNode> lMailData = null;
             try
             {
                 foreach (KeyValuePair<int, ItemNode> item in m_DictMail)
                 {
-                    var key = item.Key;
                     var value = item.Value;
                     if (m_blStProcess) { break; }
                     if (m_DictMapFolderIdToMail.TryGetValue(value.Parent, out lMailData))
@@ -284,7 +282,6 @@ namespace PrinoVex.Recovery.PfcFileReader
 
         private void generateFolderPath()
         {
-            ItemNode FirstFolderNode;
             string parentFolderID = null;
             try
             {
@@ -320,7 +317,6 @@ namespace PrinoVex.Recovery.PfcFileReader
         {
             ItemNode myTmpItemNode;
             string parentFolderID = null;
-            string TotalFolderPath = "";
             try
             {
                 if (m_DicFolder.ContainsKey(p_ItemId))
@@ -328,7 +324,7 @@ namespace PrinoVex.Recovery.PfcFileReader
                 else
                     return;
 
-                if (null == (object)myTmpItemNode.ParentFolderId)
+                if (null == myTmpItemNode.ParentFolderId)
                     parentFolderID = m_strMailBoxID;
                 else
                     parentFolderID = myTmpItemNode.ParentFolderId.m_strFolderID;
@@ -510,8 +506,7 @@ namespace PrinoVex.Recovery.PfcFileReader
             Folder objFolder = null;
             try
             {
-                Hashtable HashTmp = m_pfcFolders;
-                objFolder = (Folder)HashTmp[p_objFolderIds.m_strFolderID];
+                objFolder = (Folder)m_pfcFolders[p_objFolderIds.m_strFolderID];
             }
             catch (Exception e)
             {
@@ -525,7 +520,7 @@ namespace PrinoVex.Recovery.PfcFileReader
         {
             try
             {
-                if ((null != (object)p_objFolder.m_objFolderID) && (null != eFolderItemsCompletion))
+                if ((null != p_objFolder.m_objFolderID) && (null != eFolderItemsCompletion))
                 {
                     ClsFolderCompletion folderCompletion = new ClsFolderCompletion();
                     folderCompletion.m_objFolderID = p_objFolder.m_objFolderID;
@@ -1290,11 +1285,10 @@ namespace PrinoVex.Recovery.PfcFileReader
                     Int32 Dummy = br.ReadByte();
                     Int16 Version = br.ReadInt16();
                     Int32 length = br.ReadByte();
-                    Byte[] bufferName = new Byte[length];
-                    bufferName = br.ReadBytes(length);
+                    Byte[] bufferName = br.ReadBytes(length);
                     string namedatas = Encoding.UTF8.GetString(bufferName);
 
-                    if (!Convert.ToString(namedatas).StartsWith("\0", StringComparison.Ordinal))
+                    if (!namedatas.StartsWith("\0", StringComparison.Ordinal))
                     {
                         if (string.IsNullOrEmpty(strname))
                             strname = namedatas;
@@ -1399,8 +1393,7 @@ namespace PrinoVex.Recovery.PfcFileReader
                                         Int32 Length = br.ReadInt32();
                                         buff = br.ReadBytes(Length);
                                         strDateTime = readDateTimeString(buff);
-                                        string tmp = strDateTime;
-                                        strDateTime = tmp.TrimEnd(new char[] { '\0' }).Trim();
+                                        strDateTime = strDateTime.TrimEnd(new char[] { '\0' }).Trim();
                                         DateTime datTest = DateTime.MinValue;
                                         DateTime.TryParse(strDateTime, System.Threading.Thread.CurrentThread.CurrentCulture, DateTimeStyles.AdjustToUniversal, out datTest);
                                         f_dtTable.Columns.Add("Date_Time", typeof(DateTime));
@@ -1758,40 +1751,40 @@ namespace PrinoVex.Recovery.PfcFileReader
                 try
                 {
                     Chk = br.ReadByte();
-                    while ((int)Chk != 32 && ms.Position < btByte.Length)
+                    while (Chk != 32 && ms.Position < btByte.Length)
                     {
-                        sb.Append(Char.ConvertFromUtf32((int)Chk));
+                        sb.Append(Char.ConvertFromUtf32(Chk));
                         Chk = br.ReadByte();
                     }
                 }
                 catch (Exception ex)
                 {
                 }
-                sb.Append(Char.ConvertFromUtf32((int)Chk));
+                sb.Append(Char.ConvertFromUtf32(Chk));
                 sb.Append(" ");
                 try
                 {
                     Chk = 0;
                     Chk = br.ReadByte();
-                    while ((int)Chk != 32 && ms.Position < btByte.Length)
+                    while (Chk != 32 && ms.Position < btByte.Length)
                     {
-                        sb.Append(Char.ConvertFromUtf32((int)Chk));
+                        sb.Append(Char.ConvertFromUtf32(Chk));
                         Chk = br.ReadByte();
                     }
                 }
                 catch (Exception ex)
                 {
                 }
-                sb.Append(Char.ConvertFromUtf32((int)Chk));
+                sb.Append(Char.ConvertFromUtf32(Chk));
 
                 sb.Append(" ");
                 int iDateLength = sb.Length;
                 try
                 {
                     Chk = br.ReadByte();
-                    while ((int)Chk != 32 && ms.Position < btByte.Length)
+                    while (Chk != 32 && ms.Position < btByte.Length)
                     {
-                        aftch = Char.ConvertFromUtf32((int)Chk);
+                        aftch = Char.ConvertFromUtf32(Chk);
                         if (aftch != "." && (aftch.Equals("A", StringComparison.OrdinalIgnoreCase) || aftch.Equals("P", StringComparison.OrdinalIgnoreCase)))
                             sb.Append(aftch);
                         else
@@ -1803,7 +1796,7 @@ namespace PrinoVex.Recovery.PfcFileReader
                 {
                 }
                 if (iDateLength < sb.Length)
-                    sb.Append(Char.ConvertFromUtf32((int)Chk));
+                    sb.Append(Char.ConvertFromUtf32(Chk));
 
                 strMailDate = sb.ToString().TrimEnd(new char[] { });
 
@@ -1813,14 +1806,14 @@ namespace PrinoVex.Recovery.PfcFileReader
                     Chk = br.ReadByte();
                     while (br.BaseStream.Position < btByte.Length)
                     {
-                        sb.Append(Char.ConvertFromUtf32((int)Chk));
+                        sb.Append(Char.ConvertFromUtf32(Chk));
                         Chk = br.ReadByte();
                     }
                 }
                 catch (Exception ex)
                 {
                 }
-                sb.Append(Char.ConvertFromUtf32((int)Chk));
+                sb.Append(Char.ConvertFromUtf32(Chk));
             }
             catch (Exception e)
             {
@@ -1868,8 +1861,6 @@ namespace PrinoVex.Recovery.PfcFileReader
 
             MemoryStream ms = null;
             BinaryReader br = null;
-            bool mailMatch = false;
-            SysReader2CommanMethods objMailApplyFilter = null;
             List<string> lstAttNames = new List<string>();
             List<string> lstEmbeededAttName = new List<string>();
             try
@@ -1951,7 +1942,7 @@ namespace PrinoVex.Recovery.PfcFileReader
                 ProcessAttachments(ref p_objMail, ref p_AttachName, ref p_EmbeededAtt);
 
 
-                if (null != p_GetParam && null != (object)p_GetParam.ObjectFilter && p_GetParam.ObjectFilter.bIsEmailFilter)
+                if (null != p_GetParam && null != p_GetParam.ObjectFilter && p_GetParam.ObjectFilter.bIsEmailFilter)
                 {
                     objMailApplyFilter = new SysReader2CommanMethods();
                     objMailApplyFilter.applyFilter(ref blMailMatch, p_GetParam, p_objMail, MailItemType.EMAIL);
