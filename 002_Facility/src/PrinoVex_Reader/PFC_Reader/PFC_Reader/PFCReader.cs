@@ -975,9 +975,9 @@ namespace PrinoVex.Recovery.PfcFileReader
                             Int32 size = 0;
                             Int32 bufflen = 0;
                             byte[] buff = null;
-                            switch (Count)
+                            switch ((ItemType)Count)
                             {
-                                case 0x00:
+                                case ItemType.ASCII_Text:
                                     {
                                         try
                                         {
@@ -996,7 +996,7 @@ namespace PrinoVex.Recovery.PfcFileReader
                                         }
                                         continue;
                                     }
-                                case 0x01:
+                                case ItemType.Attachment_Name_Length:
                                     {
                                         try
                                         {
@@ -1019,7 +1019,7 @@ namespace PrinoVex.Recovery.PfcFileReader
                                         }
                                         continue;
                                     }
-                                case 0x05:
+                                case ItemType.Header_Of_Mail:
                                     {
                                         try
                                         {
@@ -1071,7 +1071,7 @@ namespace PrinoVex.Recovery.PfcFileReader
                                         }
                                         continue;
                                     }
-                                case 0x0104:
+                                case ItemType.End_Of_Data_Version_Before_7:
                                     {
                                         try
                                         {
@@ -1091,7 +1091,7 @@ namespace PrinoVex.Recovery.PfcFileReader
                                         }
                                         continue;
                                     }
-                                case 0x0101:
+                                case ItemType.Data_For_Version_Before_7:
                                     {
                                         try
                                         {
@@ -1110,7 +1110,7 @@ namespace PrinoVex.Recovery.PfcFileReader
                                         }
                                         continue;
                                     }
-                                case 0x0103:
+                                case ItemType.Body_Content:
                                     {
                                         try
                                         {
@@ -1129,7 +1129,7 @@ namespace PrinoVex.Recovery.PfcFileReader
                                         }
                                         continue;
                                     }
-                                case 0x0100:
+                                case ItemType.Packed_Contents:
                                     {
                                         try
                                         {
@@ -1153,7 +1153,7 @@ namespace PrinoVex.Recovery.PfcFileReader
                                         }
                                         continue;
                                     }
-                                case 0x0119:
+                                case ItemType.Files_Name_Of_Embeeded_Binary_Data:
                                     {
                                         try
                                         {
@@ -1169,7 +1169,7 @@ namespace PrinoVex.Recovery.PfcFileReader
                                         }
                                         continue;
                                     }
-                                case 0x0111:
+                                case ItemType.Picture:
                                     {
                                         try
                                         {
@@ -1338,9 +1338,9 @@ namespace PrinoVex.Recovery.PfcFileReader
                     Int32 Count = 0;
                     string strname = null;
                     byte[] buff = null;
-                    switch (type)
+                    switch ((ItemType)type)
                     {
-                        case 0x01:
+                        case ItemType.unknown:
                             {
                                 try
                                 {
@@ -1352,7 +1352,7 @@ namespace PrinoVex.Recovery.PfcFileReader
                                 { }
                                 break;
                             }
-                        case 0x02:
+                        case ItemType.Number_Of_Subrecords:
                             {
                                 try
                                 {
@@ -1369,7 +1369,7 @@ namespace PrinoVex.Recovery.PfcFileReader
                                 catch (Exception ex) { }
                                 break;
                             }
-                        case 0x03:
+                        case ItemType.Holds_Same_MagicPattern_As_Envelop:
                             {
                                 try
                                 {
@@ -1382,7 +1382,7 @@ namespace PrinoVex.Recovery.PfcFileReader
                                 catch (Exception ex) { }
                                 break;
                             }
-                        case 0x05:
+                        case ItemType.Date_Time:
                             {
                                 string strDateTime = null;
                                 try
@@ -1408,7 +1408,7 @@ namespace PrinoVex.Recovery.PfcFileReader
                                 catch (Exception ex) { }
                                 break;
                             }
-                        case 0x0B:
+                        case ItemType.Subject_1:
                             {
                                 try
                                 {
@@ -1432,7 +1432,7 @@ namespace PrinoVex.Recovery.PfcFileReader
                                 catch (Exception ex) { }
                                 break;
                             }
-                        case 0x06:
+                        case ItemType.From:
                             {
                                 try
                                 {
@@ -1455,7 +1455,7 @@ namespace PrinoVex.Recovery.PfcFileReader
                                 catch (Exception ex) { }
                                 break;
                             }
-                        case 0x07:
+                        case ItemType.To:
                             {
                                 try
                                 {
@@ -1478,7 +1478,7 @@ namespace PrinoVex.Recovery.PfcFileReader
                                 catch (Exception ex) { }
                                 break;
                             }
-                        case 0x08:
+                        case ItemType.CC:
                             {
                                 try
                                 {
@@ -1501,7 +1501,7 @@ namespace PrinoVex.Recovery.PfcFileReader
                                 catch (Exception ex) { }
                                 break;
                             }
-                        case 0x09:
+                        case ItemType.Bcc:
                             {
                                 try
                                 {
@@ -1524,7 +1524,7 @@ namespace PrinoVex.Recovery.PfcFileReader
                                 catch (Exception ex) { }
                                 break;
                             }
-                        case 0x0a:
+                        case ItemType.Subject:
                             {
                                 try
                                 {
@@ -1542,7 +1542,7 @@ namespace PrinoVex.Recovery.PfcFileReader
                                 catch (Exception ex) { }
                                 break;
                             }
-                        case 0x0f:
+                        case ItemType.Mail_From_Outside_Or_Inside_Aol:
                             {
                                 try
                                 {
@@ -1555,7 +1555,7 @@ namespace PrinoVex.Recovery.PfcFileReader
                                 catch (Exception ex) { }
                                 break;
                             }
-                        case 0x10:
+                        case ItemType.replyTo:
                             {
                                 try
                                 {
@@ -1573,7 +1573,7 @@ namespace PrinoVex.Recovery.PfcFileReader
                                 catch (Exception ex) { }
                                 break;
                             }
-                        case 0x11:
+                        case ItemType.Recipient_Of_This_Mail:
                             {
                                 try
                                 {
@@ -1592,7 +1592,7 @@ namespace PrinoVex.Recovery.PfcFileReader
                                 catch (Exception ex) { }
                                 break;
                             }
-                        case 0x12:
+                        case ItemType.Mail_From_Outside_Or_Inside_Aol_2:
                             {
                                 try
                                 {
@@ -1605,7 +1605,7 @@ namespace PrinoVex.Recovery.PfcFileReader
                                 catch (Exception ex) { }
                                 break;
                             }
-                        case 0x13:
+                        case ItemType.Count_Of_To_Recipient:
                             {
                                 try
                                 {
@@ -1630,7 +1630,7 @@ namespace PrinoVex.Recovery.PfcFileReader
                                 catch (Exception ex) { }
                                 break;
                             }
-                        case 0x14:
+                        case ItemType.Count_Of_CC_Recipient:
                             {
                                 try
                                 {
@@ -1655,7 +1655,7 @@ namespace PrinoVex.Recovery.PfcFileReader
                                 catch (Exception ex) { }
                                 break;
                             }
-                        case 0x16:
+                        case ItemType.Embedded_Picture:
                             {
                                 try
                                 {
@@ -1679,7 +1679,7 @@ namespace PrinoVex.Recovery.PfcFileReader
                                 catch (Exception ex) { }
                                 break;
                             }
-                        case 0x18:
+                        case ItemType.Date_Time_Of_Mail:
                             {
                                 try
                                 {
